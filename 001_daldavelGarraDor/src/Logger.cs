@@ -1,0 +1,86 @@
+namespace daldavel.GarraDor
+{
+	using System;
+	using System.Threading;
+	using System.Collections;
+
+	/// <summary>
+	/// Process-wide logger. Entries are only queued, and whoever holds getQueue drains them.
+	/// </summary>
+	public class Logger
+	{
+		// LEVELS
+		public const int DEBUG = 1;
+		public const int INFO = 2;
+		public const int ERROR = 3;
+
+		// PRIVATE STATIC STUFF
+		private static Logger instance = null;
+		private static string lockk = "sdgsg";
+		/// <summary>
+		/// Only levels above this are kept. With 1, DEBUG is dropped and INFO and ERROR are queued.
+		/// </summary>
+		private static int sens = 1;
+
+		// QUE
+		Queue q = null;
+		
+		private Logger()
+		{
+			this.q = Queue.Synchronized(new Queue());
+		}
+		public static Logger getInstance()
+		{
+			lock(Logger.lockk)
+			{
+				if(Logger.instance == null)
+				{
+					Logger.instance = new Logger();
+				}
+				return Logger.instance;
+			}
+		}
+
+		public void log(int level, string message)
+		{
+			lock(Logger.lockk)
+			{
+				if(level > Logger.sens)
+				{
+					LogMessage lm = new LogMessage();
+					lm.level = level;
+					// The thread hash code tells apart entries from different folder workers.
+					lm.message = "(" + Thread.CurrentThread.GetHashCode() + "):" + message;
+					lm.timestamp = System.DateTime.Now;
+					q.Enqueue(lm);
+				}	
+			}
+		}
+
+		public Queue getQueue()
+		{
+			return this.q;
+		}
+
+		public static string getAsString(int level)
+		{
+			if(level == 1)
+			{
+				return "DEBUG";
+			}
+			else if (level == 2)
+			{
+				return "INFO";
+			}
+			else if (level == 3)
+			{
+				return "ERROR";
+			}
+			else
+			{
+				// Any number other than 1 to 3 gets this fixed text.
+				return "out of your mind";
+			}
+		}
+	}
+}
