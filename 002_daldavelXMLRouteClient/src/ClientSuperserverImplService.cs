@@ -18,10 +18,16 @@ namespace daldavel.XMLRouteClient {
         {
             /// <summary>
             /// The flag only picks the scheme of the endpoint; host and path are the same for both.
+            /// An appSettings entry named after this class gives the whole Url instead.
             /// Callers can still overwrite Url afterwards.
             /// </summary>
             public ClientSuperserverImplService(bool secure) {
-               if(secure)
+               string urlSetting = System.Configuration.ConfigurationSettings.AppSettings["daldavel.XMLRouteClient.ClientSuperserverImplService"];
+               if(urlSetting != null)
+               {
+               this.Url = urlSetting;
+               }
+               else if(secure)
                {
                this.Url = "https://www.pelnotro.example/services/XMLRouteClientSuperServerService";
                }

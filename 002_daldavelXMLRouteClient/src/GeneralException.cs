@@ -3,7 +3,7 @@ using System;
 namespace daldavel.XMLRouteClient
 {
 	/// <summary>
-	/// Raised for transport, parse and unmapped server errors.
+	/// Raised for transport, parse, GENERAL and unmapped server errors.
 	/// </summary>
 	public class GeneralException : ApplicationException
 	{
@@ -11,7 +11,7 @@ namespace daldavel.XMLRouteClient
 	}
 	
 	/// <summary>
-	/// Raised by Utils.throwError for server error codes _101, _102 and _111.
+	/// Raised by Utils.throwError for the server error code ACCOUNT_STATUS.
 	/// </summary>
 	public class AccountStatusException : ApplicationException
 	{
@@ -19,7 +19,7 @@ namespace daldavel.XMLRouteClient
 	}
 
 	/// <summary>
-	/// Raised for codes _201 and _206 to _208, and when a fetched message id does not match its
+	/// Raised for the code SECURITY, and when a fetched message id does not match its
 	/// notification.
 	/// </summary>
 	public class SecurityException : ApplicationException

@@ -17,10 +17,11 @@ namespace daldavel.XMLRouteClient {
 		{
 			get
 			{
-				// Only these two test classes run; CryptoTest is not added to the suite.
 				TestSuite suite = new TestSuite("XML Route dot.net Test Suite");
 				suite.AddTestSuite(typeof(SimpleTest));
 				suite.AddTestSuite(typeof(SuperServerTest));
+				suite.AddTestSuite(typeof(CryptoTest));
+				suite.AddTestSuite(typeof(UtilsTest));
 				return suite;
 			}
 		}

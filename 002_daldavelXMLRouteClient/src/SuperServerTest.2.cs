@@ -7,13 +7,10 @@ namespace daldavel.XMLRouteClient{
 	/// End-to-end test against the live service; it needs network access and changes server state
 	/// by creating an account and spending a message.
 	/// </summary>
-	public class SuperServerTest :TestCase 
+	public partial class SuperServerTest :TestCase 
 	{
 		string testMessage = "Hello, how are you?fasfsafsafsadfsdafsdaf fdf df dfd fdfd f";
-		public SuperServerTest(string name) : base(name)
-		{
-			
-		}
+		Message received = null;
 
 		public void TestThis(){
 			Assertion.AssertTrue(true);
@@ -114,14 +111,14 @@ namespace daldavel.XMLRouteClient{
 			receiver.stop();
 			// Calling stop twice checks that a repeated stop does not throw.
 			receiver.stop();
+			Assertion.AssertTrue(received != null && received.getMessageText().Equals(testMessage));
 			
 
 		}
 		private void TestMessageReceived(Message m){
 			Console.WriteLine("processing received message:" + m );
-			// Runs on the receiver's callback, so a failed assertion here may not fail the test
-			// itself.
-			Assertion.AssertTrue(m.getMessageText().Equals(testMessage));
+			// Runs on the receiver's callback; TestBig checks what it kept.
+			received = m;
 		}
 		
 	}

@@ -7,7 +7,7 @@ namespace daldavel.XMLRouteClient{
 	/// <summary>
 	/// handy static util routines.
 	/// </summary>
-	public class Utils
+	public partial class Utils
 	{		
 		private Utils()
 		{
@@ -56,6 +56,8 @@ namespace daldavel.XMLRouteClient{
 		public static object stringReaderToResponse(string responseString , Type atype){
 			TextReader tr = new StringReader(responseString);
 			XmlSerializer xs = new XmlSerializer(atype);
+			xs.UnknownElement += new XmlElementEventHandler(serializer_UnknownElement);
+			xs.UnknownAttribute += new XmlAttributeEventHandler(serializer_UnknownAttribute);
 			object o = xs.Deserialize(tr);
 			tr.Close();
 			return o;
