@@ -5,13 +5,14 @@ namespace daldavel.GarraDor {
   	public MainTestSuite() {}
   	
   	/// <summary>
-  	/// Builds a fresh suite on every read, so each caller gets its own copy holding only
-  	/// SimpleTest.
+  	/// Builds a fresh suite on every read, so each caller gets its own copy.
   	/// </summary>
   	public TestSuite Suite { 
   		get { 
   			TestSuite suite = new  TestSuite("GarraDor dot.net Test Suite");
   			suite.AddTestSuite(typeof (SimpleTest));
+			suite.AddTestSuite(typeof (UtilsTest));
+			suite.AddTestSuite(typeof (ControllerTest));
   			return suite; 
   		} 
   	}

@@ -17,12 +17,21 @@ namespace daldavel.XMLRouteClient {
         public class ClientSuperserverImplService : System.Web.Services.Protocols.SoapHttpClientProtocol 
         {
             /// <summary>
+            /// An appSettings entry named after this class gives the whole Url. It is read once,
+            /// before any proxy is made: under Mono, making a proxy in a second AppDomain hides
+            /// that domain's appSettings from later reads.
+            /// </summary>
+            private static string urlSetting = null;
+            static ClientSuperserverImplService() {
+               urlSetting = System.Configuration.ConfigurationSettings.AppSettings["daldavel.XMLRouteClient.ClientSuperserverImplService"];
+            }
+
+            /// <summary>
             /// The flag only picks the scheme of the endpoint; host and path are the same for both.
-            /// An appSettings entry named after this class gives the whole Url instead.
+            /// The appSettings entry, when present, gives the Url instead.
             /// Callers can still overwrite Url afterwards.
             /// </summary>
             public ClientSuperserverImplService(bool secure) {
-               string urlSetting = System.Configuration.ConfigurationSettings.AppSettings["daldavel.XMLRouteClient.ClientSuperserverImplService"];
                if(urlSetting != null)
                {
                this.Url = urlSetting;

@@ -50,7 +50,7 @@ namespace dotUnit.Framework {
 namespace dotUnit.Console {
 	using dotUnit.Framework;
 
-	public class ConsoleTestRunner : MarshalByRefObject {
+	public class ConsoleTestRunner {
 		/// <summary>Runs every test, prints each failure and the counts; returns the failures.</summary>
 		public static int Run(TestSuite suite) {
 			int passed = 0, failed = 0;
@@ -73,22 +73,20 @@ namespace dotUnit.Console {
 			return failed;
 		}
 
-		/// <summary>Runs the Suite of the named type, inside the assembly's own domain.</summary>
-		public int RunSuite(string assemblyFile, string typeName) {
-			Type type = Assembly.LoadFrom(assemblyFile).GetType(typeName, true);
-			return Run((TestSuite)type.GetProperty("Suite").GetValue(Activator.CreateInstance(type), null));
-		}
-
-		/// <summary>dotUnit.exe ASSEMBLY TYPE: runs TYPE.Suite with ASSEMBLY's .config.</summary>
+		/// <summary>
+		/// dotUnit.exe ASSEMBLY TYPE: runs TYPE.Suite in a domain that has ASSEMBLY's .config.
+		/// </summary>
 		static int Main(string[] args) {
 			string assemblyFile = Path.GetFullPath(args[0]);
-			AppDomainSetup setup = new AppDomainSetup();
-			setup.ApplicationBase = Path.GetDirectoryName(assemblyFile);
-			setup.ConfigurationFile = assemblyFile + ".config";
-			AppDomain domain = AppDomain.CreateDomain("tests", null, setup);
-			ConsoleTestRunner runner = (ConsoleTestRunner)domain.CreateInstanceAndUnwrap(
-				typeof(ConsoleTestRunner).Assembly.FullName, typeof(ConsoleTestRunner).FullName);
-			return runner.RunSuite(assemblyFile, args[1]) > 0 ? 1 : 0;
+			if (AppDomain.CurrentDomain.IsDefaultAppDomain()) {
+				AppDomainSetup setup = new AppDomainSetup();
+				setup.ApplicationBase = Path.GetDirectoryName(assemblyFile);
+				setup.ConfigurationFile = assemblyFile + ".config";
+				AppDomain domain = AppDomain.CreateDomain("tests", null, setup);
+				return domain.ExecuteAssembly(typeof(ConsoleTestRunner).Assembly.Location, args);
+			}
+			Type type = Assembly.LoadFrom(assemblyFile).GetType(args[1], true);
+			return Run((TestSuite)type.GetProperty("Suite").GetValue(Activator.CreateInstance(type), null)) > 0 ? 1 : 0;
 		}
 	}
 }
