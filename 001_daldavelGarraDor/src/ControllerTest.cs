@@ -40,9 +40,7 @@ namespace daldavel.GarraDor {
   		Utils.writeUser(user);
   		Controller.getInstance().sendMyCard(user, false);
   		// the plain card stores the key, which the encrypted answer needs
-  		for (int i = 0; i < 90 && !logged("received ENCRYPTED_USER_CARD from " + account.objectID); i++) {
-  			Thread.Sleep(1000);
-  		}
+  		Assertion.AssertTrue(waitForLog("received ENCRYPTED_USER_CARD from " + account.objectID));
   		user = Utils.getUser(account.objectID);
   		Assertion.AssertEquals(account.publicKey, user.publicKey);
   		Assertion.AssertEquals("tester", user.userName);
@@ -59,9 +57,7 @@ namespace daldavel.GarraDor {
 
   	public void testBlocking() {
   		Controller.getInstance().sendChatMessage(me(true), "not for me");
-  		for (int i = 0; i < 60 && !logged("dropped a message from blocked user"); i++) {
-  			Thread.Sleep(1000);
-  		}
+  		Assertion.AssertTrue(waitForLog("dropped a message from blocked user"));
   		me(false);
   		try {
   			Controller.getInstance().dequeueChat();
@@ -171,9 +167,12 @@ namespace daldavel.GarraDor {
   		return Utils.getDirectory(dirs.directoryID[dirs.directoryID.Length - 1]);
   	}
 
-  	private static bool logged(string text) {
-  		foreach (LogMessage m in Logger.getInstance().getQueue().ToArray()) {
-  			if (m.message.IndexOf(text) >= 0) return true;
+  	private static bool waitForLog(string text) {
+  		for (int i = 0; i < 90; i++) {
+  			foreach (LogMessage m in Logger.getInstance().getQueue().ToArray()) {
+  				if (m.message.IndexOf(text) >= 0) return true;
+  			}
+  			Thread.Sleep(1000);
   		}
   		return false;
   	}
