@@ -11,8 +11,8 @@ namespace daldavel.GarraDor {
   		get { 
   			TestSuite suite = new  TestSuite("GarraDor dot.net Test Suite");
   			suite.AddTestSuite(typeof (SimpleTest));
-			suite.AddTestSuite(typeof (UtilsTest));
-			suite.AddTestSuite(typeof (ControllerTest));
+  			suite.AddTestSuite(typeof (UtilsTest));
+  			suite.AddTestSuite(typeof (ControllerTest));
   			return suite; 
   		} 
   	}
