@@ -46,7 +46,7 @@ namespace daldavel.XMLRouteClient
 			
 			Assertion.AssertTrue(decValue.Equals(init_value));
 			// Encrypting with the private key and decrypting with the public key is expected to
-			// fail, so an exception here counts as a pass.
+			// fail, so a CryptographicException here counts as a pass; a wrong value does not.
 			try {
 			encValue = c.encryptAssym(init_value, c.decryptSym(encryptedPriv, password));
 			Console.WriteLine(encValue);
@@ -55,7 +55,7 @@ namespace daldavel.XMLRouteClient
 			
 			Assertion.AssertTrue(decValue.Equals(init_value));
 			}
-			catch (Exception e) {Console.WriteLine ("good exception");}
+			catch (CryptographicException e) {Console.WriteLine ("good exception");}
 		}
 		public void TestSign() 
 		{

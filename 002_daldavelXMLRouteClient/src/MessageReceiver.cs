@@ -21,8 +21,8 @@ namespace daldavel.XMLRouteClient
 		private String sessionID = null;
 		private static MessageReceiver instance = null;
 		/// <summary>
-		/// The thread starts inside the constructor, so a handler subscribed afterwards can miss
-		/// messages from the first poll.
+		/// The thread starts inside the constructor; a message that arrives before a handler is
+		/// subscribed stays unconfirmed, so a later poll delivers it.
 		/// </summary>
 		public MessageReceiver (string sid, bool secure) {
 			sessionID = sid;
@@ -51,6 +51,7 @@ namespace daldavel.XMLRouteClient
 								Message m = getMessage(notifs[i]);
 								if (OnMessageReceived == null) {
 									Console.WriteLine("nobody subscribed to receive message:"+m);
+									continue;
 								}
 								else {
 									// Handlers run on the polling thread and block further
@@ -67,7 +68,7 @@ namespace daldavel.XMLRouteClient
 						}
 					}
 				}
-				catch (ApplicationException e) {
+				catch (Exception e) {
 					Console.WriteLine("Exception in message receiving thread (outside loop):"+e.Message);
 				}
 				
@@ -82,8 +83,8 @@ namespace daldavel.XMLRouteClient
 					 return;
 				 }
 				 Console.WriteLine("aborting message thread...");
-				 // Thread.Abort raises ThreadAbortException inside doWork, which the
-				 // ApplicationException handler does not catch.
+				 // Thread.Abort raises ThreadAbortException inside doWork; the runtime raises it
+				 // again at the end of any handler that catches it, so the thread ends.
 				 messageThread.Abort();
 			 }
 		}

@@ -1,6 +1,7 @@
 using System;
 using System.Threading;
 using System.Collections;
+using System.Reflection;
 using dotUnit.Framework;
 namespace daldavel.XMLRouteClient{
 	/// <summary>
@@ -114,6 +115,29 @@ namespace daldavel.XMLRouteClient{
 			Assertion.AssertTrue(received != null && received.getMessageText().Equals(testMessage));
 			
 
+		}
+		/// <summary>
+		/// A message is kept on the service until a handler takes it: the first poll finds nobody
+		/// subscribed and the second can't reach the service, yet the third delivers it.
+		/// </summary>
+		public void testLateReceipt(){
+			SuperServerConnector connector = new SuperServerConnector(true);
+			string userID =  connector.createAccount("user23","password23");
+			string sessionID =  connector.createSession(userID,"password23");
+			connector.sendMessage(sessionID,userID,userID,testMessage);
+			MessageReceiver receiver= new MessageReceiver(sessionID,true);
+			Thread.Sleep(5000);
+			ClientSuperserverImplService proxy = (ClientSuperserverImplService)typeof(MessageReceiver).GetField("proxy", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(receiver);
+			string url = proxy.Url;
+			proxy.Url = "http://127.0.0.1:1/services/XMLRouteClientSuperServerService";
+			Thread.Sleep(11000);
+			proxy.Url = url;
+			receiver.OnMessageReceived += new  MessageReceiver.MessageHandler(TestMessageReceived);
+			for (int i = 0; i < 20 && received == null; i++) {
+				Thread.Sleep(1000);
+			}
+			receiver.stop();
+			Assertion.AssertTrue(received != null && received.getMessageText().Equals(testMessage));
 		}
 		private void TestMessageReceived(Message m){
 			Console.WriteLine("processing received message:" + m );
