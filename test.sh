@@ -1,6 +1,7 @@
 #!/usr/bin/env bash
 # Builds everything, starts the route service stand-in, runs the route client's suite and
-# GarraDor's suite against it, and stops the stand-in.
+# GarraDor's suite (which drives the control panel, under xvfb-run) against it, and stops the
+# stand-in.
 cd "$(dirname "$0")"
 set -o pipefail
 dotnet build stubs/RouteServer/RouteServer.csproj -nologo -v q || exit 1
@@ -12,7 +13,7 @@ for i in $(seq 50); do (echo > /dev/tcp/127.0.0.1/8231) 2>/dev/null && break; sl
 export MONO_IOMAP=all
 status=0
 (cd 002_daldavelXMLRouteClient/bin/Debug/net48 && HOME=$(mktemp -d) mono XMLRouteClient.exe) | tee test-output.log || status=1
-(cd 001_daldavelGarraDor/bin/Debug/net48 && HOME=$(mktemp -d) mono dotUnit.exe GarraDor.exe daldavel.GarraDor.MainTestSuite) | tee -a test-output.log || status=1
+(cd 001_daldavelGarraDor/bin/Debug/net48 && HOME=$(mktemp -d) xvfb-run -a mono dotUnit.exe GarraDor.exe daldavel.GarraDor.MainTestSuite) | tee -a test-output.log || status=1
 # both suites together
 grep -E '^[0-9]+ passed, [0-9]+ failed$' test-output.log | awk '{p += $1; f += $3} END {print p " passed, " f " failed"}'
 exit $status

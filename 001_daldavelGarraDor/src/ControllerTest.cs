@@ -144,7 +144,7 @@ namespace daldavel.GarraDor {
   	/// <summary>
   	/// Stores the own account as a user that messages can be sent to.
   	/// </summary>
-  	private static UserDescriptorType me(bool blocked) {
+  	internal static UserDescriptorType me(bool blocked) {
   		PelnotroAccountType account = Utils.getAccount();
   		UserDescriptorType user = new UserDescriptorType();
   		user.objectID = account.objectID;
@@ -155,19 +155,19 @@ namespace daldavel.GarraDor {
   		return user;
   	}
 
-  	private static string folder(string name) {
+  	internal static string folder(string name) {
   		string location = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString());
   		Directory.CreateDirectory(location + "/" + name);
   		return location;
   	}
 
-  	private static DirectoryDescriptorType watch(string name, string location) {
+  	internal static DirectoryDescriptorType watch(string name, string location) {
   		Controller.getInstance().addDirectory(name, location);
   		DirectoryCollectionType dirs = (DirectoryCollectionType)Utils.getObject("ALLDIRS", typeof(DirectoryCollectionType));
   		return Utils.getDirectory(dirs.directoryID[dirs.directoryID.Length - 1]);
   	}
 
-  	private static bool waitForLog(string text) {
+  	internal static bool waitForLog(string text) {
   		for (int i = 0; i < 90; i++) {
   			foreach (LogMessage m in Logger.getInstance().getQueue().ToArray()) {
   				if (m.message.IndexOf(text) >= 0) return true;

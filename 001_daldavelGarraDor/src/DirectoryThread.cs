@@ -124,8 +124,14 @@ namespace daldavel.GarraDor
 								System.IO.FileStream fos = new System.IO.FileStream(
 									dir.folderLocation + '\\' + dir.folderName + '\\' + fdt.fileName,
 									System.IO.FileMode.Create);
-								fos.Write(fum.fileData, 0, fum.fileData.Length);
-								fos.Close();
+								try
+								{
+									fos.Write(fum.fileData, 0, fum.fileData.Length);
+								}
+								finally
+								{
+									fos.Close();
+								}
 								System.IO.FileInfo fi = new System.IO.FileInfo(dir.folderLocation + '\\' + dir.folderName + '\\' + fdt.fileName);
 								// Stores the write time from disk so the local scan finds it equal
 								// and does not treat this update as a local change to send back
@@ -285,8 +291,14 @@ namespace daldavel.GarraDor
 						System.IO.FileMode.Open);
 					byte[] b = new byte[(int)fi.Length];
 					Logger.getInstance().log(Logger.DEBUG, "now?");
-					fis.Read(b, 0, (int)fi.Length);
-					fis.Close();
+					try
+					{
+						fis.Read(b, 0, (int)fi.Length);
+					}
+					finally
+					{
+						fis.Close();
+					}
 					Logger.getInstance().log(Logger.DEBUG, "now!");
 					Controller.getInstance().sendFileMessage(user, dir.folderName, fdt, b);
 				}

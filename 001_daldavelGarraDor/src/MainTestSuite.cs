@@ -13,6 +13,7 @@ namespace daldavel.GarraDor {
   			suite.AddTestSuite(typeof (SimpleTest));
   			suite.AddTestSuite(typeof (UtilsTest));
   			suite.AddTestSuite(typeof (ControllerTest));
+  			suite.AddTestSuite(typeof (PelnotroControlPanelTest));
   			return suite; 
   		} 
   	}

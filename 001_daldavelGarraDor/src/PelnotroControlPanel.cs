@@ -960,6 +960,10 @@ namespace daldavel.GarraDor {
 			FolderLabel.Text = String.Empty;
 
 			FolderUsersView.Items.Clear();
+			ReadBox.Enabled = false;
+			WriteBox.Enabled = false;
+			selectedUserIDForFolder = null;
+			FolderUserLabel.Text = String.Empty;
 
 			this.Refresh();
 		}
@@ -1093,15 +1097,16 @@ namespace daldavel.GarraDor {
 				return;
 			}
 
-			// selectedUserID is set before the check boxes are assigned. So setting Checked below
-			// raises CheckedChanged, which writes the stored values straight back to the user
-			// record.
+			// selectedUserID is cleared while the check boxes are assigned, so the CheckedChanged
+			// handlers return early and showing the user sends and writes nothing.
 			selectedUserID = item.Text;
 			UserDescriptorType user = (UserDescriptorType) Utils.getObject(selectedUserID, typeof(UserDescriptorType));
+			selectedUserID = null;
 			trustBox.Enabled = true;
 			trustBox.Checked = user.trusted;
 			BlacklistBox.Enabled = true;
 			BlacklistBox.Checked = user.blocked;
+			selectedUserID = item.Text;
 			ForgetUserButton.Enabled = true;
 			SelectedUserLabel.Text = user.userName;
 		}
@@ -1314,8 +1319,11 @@ namespace daldavel.GarraDor {
 			ReadBox.Enabled = true;
 			WriteBox.Enabled = true;
 
-			ReadBox.Checked = Utils.arrayContains(directory.readableByUserID,selectedUserIDForFolder);
-			WriteBox.Checked = Utils.arrayContains(directory.writableByUserID,selectedUserIDForFolder);
+			// Cleared while the boxes are set, so showing the rights does not change them.
+			selectedUserIDForFolder = null;
+			ReadBox.Checked = Utils.arrayContains(directory.readableByUserID,item.Text);
+			WriteBox.Checked = Utils.arrayContains(directory.writableByUserID,item.Text);
+			selectedUserIDForFolder = item.Text;
 
 			FolderUserLabel.Text = "User: "+user.userName;
 		}
@@ -1348,7 +1356,9 @@ namespace daldavel.GarraDor {
 			}
 			Utils.writeDirectory(directory);
 
-			// Index 0 assumes a row is still selected in FolderUsersView.
+			if (FolderUsersView.SelectedItems.Count == 0) {
+				return;
+			}
 			ListViewItem item = FolderUsersView.SelectedItems[0];
 			if (item == null) {
 				return;
@@ -1390,6 +1400,9 @@ namespace daldavel.GarraDor {
 			}
 			Utils.writeDirectory(directory);
 
+			if (FolderUsersView.SelectedItems.Count == 0) {
+				return;
+			}
 			ListViewItem item = FolderUsersView.SelectedItems[0];
 			if (item == null) {
 				return;
@@ -1435,11 +1448,15 @@ namespace daldavel.GarraDor {
 
 			Logger.getInstance().log(1, "chatter started");
 
-			// Runs on a background thread and never returns. Each pass sleeps, then empties the
-			// chat queue. An InvalidOperationException is taken to mean the queue is empty, and
-			// the thread goes back to sleeping.
+			// Runs on a background thread and never returns. Each pass sleeps, then, once the
+			// window handle that Invoke needs exists, empties the chat queue. An
+			// InvalidOperationException is taken to mean the queue is empty, and the thread goes
+			// back to sleeping.
 			while (true) {
 				Utils.sleeep();
+				if (!this.IsHandleCreated) {
+					continue;
+				}
 				try {
 					while(true) {
 						ChatMessageType m = Controller.getInstance().dequeueChat();
@@ -1451,13 +1468,16 @@ namespace daldavel.GarraDor {
 			}
 		}
 		/// <summary>
-		/// Runs on a background thread and never returns. It moves log messages from the shared
-		/// logger queue into the Log page.
+		/// Runs on a background thread and never returns. Once the window handle that Invoke needs
+		/// exists, it moves log messages from the shared logger queue into the Log page.
 		/// </summary>
 		private void runLogger() {
 			PelnotroControlPanel.updateUI loggerDelegate = new PelnotroControlPanel.updateUI(updateLoggerView);
 			while (true) {
 				Utils.sleeep();
+				if (!this.IsHandleCreated) {
+					continue;
+				}
 				try {
 					while(true) {
 						// System.Collections.Queue.Dequeue throws InvalidOperationException when

@@ -80,10 +80,14 @@ public class Storage {
 	        IsolatedStorageFileStream isoStream=new IsolatedStorageFileStream(id+".afo",
 				FileMode.Create, isoStore);
 	        StreamWriter writer=new StreamWriter(isoStream);
-	        // WriteLine appends a newline, so text read back from disk has one more line ending
-	        // than the text kept in the cache.
-	        writer.WriteLine(xml);
-	        writer.Close();
+	        try {
+	        	// WriteLine appends a newline, so text read back from disk has one more line ending
+	        	// than the text kept in the cache.
+	        	writer.WriteLine(xml);
+	        }
+	        finally {
+	        	writer.Close();
+	        }
 	        h[id]=xml;
 		}	
 	}

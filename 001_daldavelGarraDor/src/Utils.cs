@@ -127,22 +127,23 @@ public class Utils {
 		
 		// create a new array with the string removed
 		if (arr.Length==0) {return arr;}
-		String [] retArr=new String[arr.Length-1];
+		int copies=0;
+		for (int i=0;i<arr.Length;i++) {if (olds.Equals(arr[i])) {copies++;}}
+		String [] retArr=new String[arr.Length-copies];
 		
 		// copy from the old array into the new one skipping the deleted
 		// string
 		int j=0;
 		bool bDeleted=false;
 		for (int i=0;i<arr.Length;i++) {
-			// Removes every copy of olds, not just the first; with duplicates the new array ends
-			// with null slots.
+			// Removes every copy of olds, not just the first; the new array is sized to match.
 			if (olds.Equals(arr[i])) {
 				bDeleted=true;
 				// skip this item
 			}
 			else {
 				// make sure the array is chopped off
-				// it should be because it's one smaller than the old array
+				// it should be because it's smaller than the old array by the copies removed
 				// so this is just a safety precaution
 				if (retArr.Length>0) {
 					retArr[j]=arr[i];
