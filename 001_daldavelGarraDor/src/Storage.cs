@@ -69,8 +69,12 @@ public class Storage {
 				return null;
 			}
 	        StreamReader reader=new StreamReader(isoStream);
-	        s=reader.ReadToEnd();
-	        reader.Close();
+	        try {
+	        	s=reader.ReadToEnd();
+	        }
+	        finally {
+	        	reader.Close();
+	        }
 	        h[id]=s;
 			return s;
 		}	
