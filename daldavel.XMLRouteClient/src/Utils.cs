@@ -1,32 +1,66 @@
 using System;
 using System.IO;
-using System.Text;
-using System.Xml;
 using System.Xml.Serialization;
+using System.Text;
 
-namespace daldavel.XMLRouteClient
-{
+namespace daldavel.XMLRouteClient{
 	/// <summary>
-	/// Wraps payloads for the string-based SOAP calls and maps server error codes to exceptions.
+	/// handy static util routines.
 	/// </summary>
 	public partial class Utils
-	{
+	{		
+		private Utils()
+		{
+			//noop
+		}
 		/// <summary>
-		/// Unknown elements are only logged, so schema extras do not abort deserialization.
+		/// Maps a server error code to an exception type. Codes are case-sensitive, and an unknown
+		/// code still throws GeneralException so no error is swallowed. A null code throws
+		/// NullReferenceException.
 		/// </summary>
-		private static void serializer_UnknownElement(object sender, 
-			XmlElementEventArgs e) 
-		{		
-			Console.WriteLine("Unknown Element: " + e.Element.Name + "\t" + e.Element.InnerXml);
+		public static void throwError(string code , string message){
+			Exception ex = null;
 			
-						
+			if(code.Equals("GENERAL")){
+				ex = new GeneralException(message);
+			}
+			if(code.Equals("SECURITY")){
+				ex = new SecurityException(message);
+			}
+			if(code.Equals("ACCOUNT_STATUS")){
+				ex = new AccountStatusException(message);
+			}
+			if(ex == null){
+				//last ditch effort, do not want it to pass silently.
+				ex = new GeneralException(message);
+			}
+			throw ex;
+		}
+		/// <summary>
+		/// The writer is returned unclosed; its ToString() gives the XML produced for o.
+		/// </summary>
+		public static StringWriter requestToStringWriter(object o, Type atype) 
+		{
+			// create the XMLSerializer object
+			XmlSerializer xs = new XmlSerializer(atype);
+			StringBuilder sb = new StringBuilder();
+			StringWriter sw = new StringWriter(sb);
+			xs.Serialize(sw ,o);
+			return sw;
 		}
 		
-		private static void serializer_UnknownAttribute(object sender, 
-			XmlAttributeEventArgs e) 
-		{ 
-			Console.WriteLine("Unknown attribute " 
-				+ e.Attr.Name + "='" + e.Attr.Value + "'");	
+		/// <summary>
+		/// atype must match the root element of responseString or Deserialize throws
+		/// InvalidOperationException.
+		/// </summary>
+		public static object stringReaderToResponse(string responseString , Type atype){
+			TextReader tr = new StringReader(responseString);
+			XmlSerializer xs = new XmlSerializer(atype);
+			xs.UnknownElement += new XmlElementEventHandler(serializer_UnknownElement);
+			xs.UnknownAttribute += new XmlAttributeEventHandler(serializer_UnknownAttribute);
+			object o = xs.Deserialize(tr);
+			tr.Close();
+			return o;
 		}
 	}
 }
