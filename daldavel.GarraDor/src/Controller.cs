@@ -12,7 +12,7 @@ namespace daldavel.GarraDor
 	public class Controller
 	{
 		private static Controller instance = null;
-		private static string lockk = "gsdgdg";
+		private static string syncRoot = "gsdgdg";
 
 		private PelnotroAccountType me = null;
 		private string sessionID = null, password = null, privateKey = null;
@@ -30,7 +30,7 @@ namespace daldavel.GarraDor
 
 		public static Controller getInstance()
 		{
-			lock(Controller.lockk)
+			lock(Controller.syncRoot)
 			{
 				if(Controller.instance == null)
 				{

@@ -51,8 +51,8 @@ namespace daldavel.GarraDor
 			Logger.getInstance().log(Logger.INFO, "dir thread for \"" + dir.folderName + "\" started.");
 			while(this.canGo)
 			{
-				Utils.sleeep();
-				Utils.sleeep();
+				Utils.sleep();
+				Utils.sleep();
 				Logger.getInstance().log(Logger.DEBUG, "dir thread for \"" + dir.folderName + "\" processing file updates.");
 				// process any incoming file update messages
 				try
@@ -155,8 +155,8 @@ namespace daldavel.GarraDor
 				{
 				}
 				Logger.getInstance().log(Logger.DEBUG, "dir thread for \"" + dir.folderName + "\" processing local file updates.");
-				Utils.sleeep();
-				Utils.sleeep();
+				Utils.sleep();
+				Utils.sleep();
 				// reconcile actual local directory contents with directory list
 				try
 				{

@@ -16,7 +16,7 @@ namespace daldavel.GarraDor
 
 		// PRIVATE STATIC STUFF
 		private static Logger instance = null;
-		private static string lockk = "sdgsg";
+		private static string syncRoot = "sdgsg";
 		/// <summary>
 		/// Only levels above this are kept. With 1, DEBUG is dropped and INFO and ERROR are queued.
 		/// </summary>
@@ -31,7 +31,7 @@ namespace daldavel.GarraDor
 		}
 		public static Logger getInstance()
 		{
-			lock(Logger.lockk)
+			lock(Logger.syncRoot)
 			{
 				if(Logger.instance == null)
 				{
@@ -43,7 +43,7 @@ namespace daldavel.GarraDor
 
 		public void log(int level, string message)
 		{
-			lock(Logger.lockk)
+			lock(Logger.syncRoot)
 			{
 				if(level > Logger.sens)
 				{

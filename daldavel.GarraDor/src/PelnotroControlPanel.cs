@@ -1453,7 +1453,7 @@ namespace daldavel.GarraDor {
 			// InvalidOperationException is taken to mean the queue is empty, and the thread goes
 			// back to sleeping.
 			while (true) {
-				Utils.sleeep();
+				Utils.sleep();
 				if (!this.IsHandleCreated) {
 					continue;
 				}
@@ -1474,7 +1474,7 @@ namespace daldavel.GarraDor {
 		private void runLogger() {
 			PelnotroControlPanel.updateUI loggerDelegate = new PelnotroControlPanel.updateUI(updateLoggerView);
 			while (true) {
-				Utils.sleeep();
+				Utils.sleep();
 				if (!this.IsHandleCreated) {
 					continue;
 				}

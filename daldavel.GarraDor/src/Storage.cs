@@ -21,7 +21,7 @@ public class Storage {
 	/// Interned string literal used only as the lock for creating the singleton; any other code
 	/// locking the same literal shares this lock.
 	/// </summary>
-	static private String llock = "sgdgssdg";
+	static private String syncRoot = "sgdgssdg";
 	
 	private IsolatedStorageFile isoStore = null;
 		
@@ -29,15 +29,15 @@ public class Storage {
 	/// Cache of record id to text; it is filled on read and write and is never evicted, so it grows
 	/// with every record touched.
 	/// </summary>
-	private Hashtable h = null;
+	private Hashtable cache = null;
 	
 	private Storage() {
-		h = new Hashtable();
+		cache = new Hashtable();
 		isoStore=IsolatedStorageFile.GetUserStoreForAssembly();
 	}
 
 	static public Storage getInstance() {
-	  	lock(llock) {
+	  	lock(syncRoot) {
 			if (instance == null) {
 				instance = new Storage();
 			}
@@ -50,14 +50,14 @@ public class Storage {
 			// The file goes first; if that delete throws, the cached copy stays and later reads
 			// still return it.
 			isoStore.DeleteFile(id+".afo");
-			h.Remove(id);
+			cache.Remove(id);
 		}
 	}
 	public String getXML(String id) {
 		lock(this) {
 			// A cache hit skips the disk entirely, so file changes made outside this instance are
 			// not seen.
-			String s=(String)h[id];
+			String s=(String)cache[id];
 			if (s!=null) {return s;}
 	        IsolatedStorageFileStream isoStream=null;
 	        try {
@@ -75,7 +75,7 @@ public class Storage {
 	        finally {
 	        	reader.Close();
 	        }
-	        h[id]=s;
+	        cache[id]=s;
 			return s;
 		}	
 	}
@@ -92,7 +92,7 @@ public class Storage {
 	        finally {
 	        	writer.Close();
 	        }
-	        h[id]=xml;
+	        cache[id]=xml;
 		}	
 	}
 }

@@ -107,7 +107,7 @@ public class Utils {
 	// used to sleep periodically to send random traffic
 	// so the server doesn't know when we are sending
 	// random traffic
-	public static void sleeep() {
+	public static void sleep() {
 		Random r=new Random();
 		
 		// Waits between 0.3 and 3 seconds on the calling thread, so never call it from the UI
