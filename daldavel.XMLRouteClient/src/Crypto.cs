@@ -99,9 +99,9 @@ namespace daldavel.XMLRouteClient
 		public Boolean verify(String value, String signature, String pubkey) {
 			RSACryptoServiceProvider rsa = new RSACryptoServiceProvider();
 			rsa.FromXmlString(pubkey);
-			byte[] value_bytes = Convert.FromBase64String(signature);
+			byte[] signature_bytes = Convert.FromBase64String(signature);
 			byte[] cleartxt = Encoding.Unicode.GetBytes(value);
-			return rsa.VerifyData(cleartxt,new SHA1CryptoServiceProvider(), value_bytes);
+			return rsa.VerifyData(cleartxt,new SHA1CryptoServiceProvider(), signature_bytes);
 		}
 	}
 }
