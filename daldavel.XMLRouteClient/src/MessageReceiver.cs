@@ -98,7 +98,7 @@ namespace daldavel.XMLRouteClient
 				// Each notification names the relay that holds the message, so a new proxy is
 				// built per fetch.
 				ClientRelayImplService proxy = new ClientRelayImplService(notification.URL);
-				string resp = proxy.get((String)Utils.requestToStringWriter(requestType,typeof(getRequestType)).ToString());
+				string resp = proxy.get(Utils.requestToStringWriter(requestType,typeof(getRequestType)).ToString());
 				responseType = (getResponseType)Utils.stringReaderToResponse(resp, typeof(getResponseType));
 			}
 			catch (ApplicationException e) {
@@ -106,7 +106,7 @@ namespace daldavel.XMLRouteClient
 			}
 			
 			if (responseType.isError) {
-				String errorCode = ((errorCodeType)responseType.error.errorCode).ToString();
+				String errorCode = responseType.error.errorCode.ToString();
 				String errorMessage = responseType.error.errorMessage;
 				
 				Utils.throwError(errorCode, errorMessage);
@@ -131,14 +131,14 @@ namespace daldavel.XMLRouteClient
 			try {
 				notificationRequestType requestType = new notificationRequestType();
 				requestType.sessionID = sid;
-				string resp = proxy.getNotifications((String)Utils.requestToStringWriter(requestType,typeof(notificationRequestType)).ToString());
+				string resp = proxy.getNotifications(Utils.requestToStringWriter(requestType,typeof(notificationRequestType)).ToString());
 				responseType = (notificationResponseType)Utils.stringReaderToResponse(resp, typeof(notificationResponseType));
 			}
 			catch (ApplicationException e) {
 				throw new GeneralException(e.Message);
 			}
 			if (responseType.isError) {
-				String errorCode = ((errorCodeType)responseType.error.errorCode).ToString();
+				String errorCode = responseType.error.errorCode.ToString();
 				String errorMessage = responseType.error.errorMessage;
 				
 				Utils.throwError(errorCode, errorMessage);
@@ -154,7 +154,7 @@ namespace daldavel.XMLRouteClient
 				confirmReceiptType requestType = new confirmReceiptType();
 				requestType.messageDescriptor = md;
 				requestType.sessionID = sid;
-				string resp = proxy.confirmReceipt((String)Utils.requestToStringWriter(requestType,typeof(confirmReceiptType)).ToString());
+				string resp = proxy.confirmReceipt(Utils.requestToStringWriter(requestType,typeof(confirmReceiptType)).ToString());
 				responseType = (confirmReceiptResponseType)Utils.stringReaderToResponse(resp, typeof(confirmReceiptResponseType));
 			}
 			catch (ApplicationException e) {
@@ -162,7 +162,7 @@ namespace daldavel.XMLRouteClient
 			}
 			
 			if (responseType.isError) {
-				String errorCode = ((errorCodeType)responseType.error.errorCode).ToString();
+				String errorCode = responseType.error.errorCode.ToString();
 				String errorMessage = responseType.error.errorMessage;
 				
 				Utils.throwError(errorCode, errorMessage);

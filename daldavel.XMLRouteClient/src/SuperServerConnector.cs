@@ -54,7 +54,7 @@ namespace daldavel.XMLRouteClient
 				}
 				Console.WriteLine("new message id"+md.messageID);
 				requestType.messageDescriptor = md;
-				string resp = proxy.routeRequest((String)Utils.requestToStringWriter(requestType,typeof(routeRequestType)).ToString());
+				string resp = proxy.routeRequest(Utils.requestToStringWriter(requestType,typeof(routeRequestType)).ToString());
 				responseType = (routeRequestResponseType)Utils.stringReaderToResponse(resp, typeof(routeRequestResponseType));
 				
 			}
@@ -63,7 +63,7 @@ namespace daldavel.XMLRouteClient
 			}
 
 			if (responseType.isError) {
-				String errorCode = ((errorCodeType)responseType.error.errorCode).ToString();
+				String errorCode = responseType.error.errorCode.ToString();
 				String errorMessage = responseType.error.errorMessage;
 				
 				Utils.throwError(errorCode, errorMessage);
@@ -80,7 +80,7 @@ namespace daldavel.XMLRouteClient
 				
 				// Deliberately shadows the routing proxy field with a relay proxy.
 				ClientRelayImplService proxy = new ClientRelayImplService(targetURL);
-				string resp = proxy.put((String)Utils.requestToStringWriter(putRequest,typeof(putRequestType)).ToString());
+				string resp = proxy.put(Utils.requestToStringWriter(putRequest,typeof(putRequestType)).ToString());
 				putResponse = (putResponseType)Utils.stringReaderToResponse(resp, typeof(putResponseType));
 				
 			}
@@ -88,7 +88,7 @@ namespace daldavel.XMLRouteClient
 				throw new GeneralException(e.Message);
 			}
 			if (putResponse.isError) {
-				String errorCode = ((errorCodeType)putResponse.error.errorCode).ToString();
+				String errorCode = putResponse.error.errorCode.ToString();
 				String errorMessage = putResponse.error.errorMessage;
 				
 				Utils.throwError(errorCode, errorMessage);
@@ -104,7 +104,7 @@ namespace daldavel.XMLRouteClient
 				createSessionRequestType requestType = new createSessionRequestType();
 				requestType.identityID = id;
 				requestType.userPassphrase = password;
-				string resp = proxy.createSession((String)Utils.requestToStringWriter(requestType,typeof(createSessionRequestType)).ToString());
+				string resp = proxy.createSession(Utils.requestToStringWriter(requestType,typeof(createSessionRequestType)).ToString());
 				responseType = (createSessionResponseType)Utils.stringReaderToResponse(resp, typeof(createSessionResponseType));
 				
 			}
@@ -112,7 +112,7 @@ namespace daldavel.XMLRouteClient
 				throw new GeneralException(e.Message);
 			}
 			if (responseType.isError) {
-				String errorCode = ((errorCodeType)responseType.error.errorCode).ToString();
+				String errorCode = responseType.error.errorCode.ToString();
 				String errorMessage = responseType.error.errorMessage;
 				
 				Utils.throwError(errorCode, errorMessage);
@@ -129,7 +129,7 @@ namespace daldavel.XMLRouteClient
 				
 				accountStatusRequestType requestType = new accountStatusRequestType();
 				requestType.sessionID = sid;
-				string resp = proxy.getAccountStatus((String)Utils.requestToStringWriter(requestType,typeof(accountStatusRequestType)).ToString());
+				string resp = proxy.getAccountStatus(Utils.requestToStringWriter(requestType,typeof(accountStatusRequestType)).ToString());
 				responseType = (accountStatusResponseType)Utils.stringReaderToResponse(resp, typeof(accountStatusResponseType));
 				
 			}
@@ -137,7 +137,7 @@ namespace daldavel.XMLRouteClient
 				throw new GeneralException(e.Message);
 			}
 			if (responseType.isError) {
-				String errorCode = ((errorCodeType)responseType.error.errorCode).ToString();
+				String errorCode = responseType.error.errorCode.ToString();
 				String errorMessage = responseType.error.errorMessage;
 				
 				Utils.throwError(errorCode, errorMessage);
@@ -161,7 +161,7 @@ namespace daldavel.XMLRouteClient
 				findRequestType requestType = new findRequestType();
 				requestType.query = q;
 				requestType.sessionID = sid;
-				string resp = proxy.findUsers((String)Utils.requestToStringWriter(requestType,typeof(findRequestType)).ToString());
+				string resp = proxy.findUsers(Utils.requestToStringWriter(requestType,typeof(findRequestType)).ToString());
 				responseType = (findResponseType)Utils.stringReaderToResponse(resp, typeof(findResponseType));
 				
 			}
@@ -169,7 +169,7 @@ namespace daldavel.XMLRouteClient
 				throw new GeneralException(e.Message);
 			}
 			if (responseType.isError) {
-				String errorCode = ((errorCodeType)responseType.error.errorCode).ToString();
+				String errorCode = responseType.error.errorCode.ToString();
 				String errorMessage = responseType.error.errorMessage;
 				
 				Utils.throwError(errorCode, errorMessage);
@@ -196,7 +196,7 @@ namespace daldavel.XMLRouteClient
 				createAccountRequestType requestType = new createAccountRequestType();
 				requestType.userName = username;
 				requestType.userPassphrase = password;
-				string resp = proxy.createAccount((String)Utils.requestToStringWriter(requestType,typeof(createAccountRequestType)).ToString());
+				string resp = proxy.createAccount(Utils.requestToStringWriter(requestType,typeof(createAccountRequestType)).ToString());
 				responseType = (createAccountResponseType)Utils.stringReaderToResponse(resp, typeof(createAccountResponseType));
 				
 			}
@@ -205,7 +205,7 @@ namespace daldavel.XMLRouteClient
 			}
 			
 			if (responseType.isError) {
-				String errorCode = ((errorCodeType)responseType.error.errorCode).ToString();
+				String errorCode = responseType.error.errorCode.ToString();
 				String errorMessage = responseType.error.errorMessage;
 				
 				Utils.throwError(errorCode, errorMessage);
