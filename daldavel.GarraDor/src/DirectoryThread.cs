@@ -190,8 +190,7 @@ namespace daldavel.GarraDor
 							}
 						}
 					}
-					System.Collections.ICollection fileNames = actual.Keys;
-					foreach(string fileName in fileNames)
+					foreach(string fileName in actual.Keys)
 					{
 						System.IO.FileInfo fi = (System.IO.FileInfo)actual[fileName];
 						fdt2 = (FileDescriptorType)fdts[fi.Name];

@@ -1241,9 +1241,7 @@ namespace daldavel.GarraDor {
 			}
 			// The folder's object ID is held in the last subitem. This is the third value added in
 			// refreshFolderList, and it has no column header.
-			ListViewItem.ListViewSubItem subitem = item.SubItems[item.SubItems.Count-1];
-		
-			selectedFolderID = subitem.Text;
+			selectedFolderID = item.SubItems[item.SubItems.Count-1].Text;
 
 			refreshUsersForFolderList();
 		}

@@ -119,11 +119,10 @@ namespace daldavel.XMLRouteClient
 			}
 			// Sender and recipient come from the notification, while the id and body come from the
 			// relay response.
-			Message m = new Message(notification.messageDescriptor.identityFromID, 
+			return new Message(notification.messageDescriptor.identityFromID, 
 				notification.messageDescriptor.identityToID, 
 				responseType.messageID, 
 				responseType.payload.content);
-			return m;
 		}
 		private notificationType[] getNotifications(String sid) {
 			notificationResponseType responseType = null;
