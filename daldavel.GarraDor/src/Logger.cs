@@ -18,9 +18,9 @@ namespace daldavel.GarraDor
 		private static Logger instance = null;
 		private static string syncRoot = "sdgsg";
 		/// <summary>
-		/// Only levels above this are kept. With 1, DEBUG is dropped and INFO and ERROR are queued.
+		/// Only levels above this are kept, so DEBUG is dropped and INFO and ERROR are queued.
 		/// </summary>
-		private static int sens = 1;
+		private static int sens = DEBUG;
 
 		// QUE
 		Queue q = null;
@@ -64,21 +64,21 @@ namespace daldavel.GarraDor
 
 		public static string getAsString(int level)
 		{
-			if(level == 1)
+			if(level == DEBUG)
 			{
 				return "DEBUG";
 			}
-			else if (level == 2)
+			else if (level == INFO)
 			{
 				return "INFO";
 			}
-			else if (level == 3)
+			else if (level == ERROR)
 			{
 				return "ERROR";
 			}
 			else
 			{
-				// Any number other than 1 to 3 gets this fixed text.
+				// Any other number gets this fixed text.
 				return "out of your mind";
 			}
 		}

@@ -1444,7 +1444,7 @@ namespace daldavel.GarraDor {
 		private void runChatter() {
 			PelnotroControlPanel.updateUI chatDelegate = new PelnotroControlPanel.updateUI(updateChatView);
 
-			Logger.getInstance().log(1, "chatter started");
+			Logger.getInstance().log(Logger.DEBUG, "chatter started");
 
 			// Runs on a background thread and never returns. Each pass sleeps, then, once the
 			// window handle that Invoke needs exists, empties the chat queue. An
