@@ -6,7 +6,7 @@ using daldavel.XMLRouteClient;
 
 namespace daldavel.GarraDor {
   /// <summary>
-  /// The jobs of GarraDor through the Controller and its DirectoryThreads, against the route
+  /// What GarraDor does, through the Controller and its DirectoryThreads, against the route
   /// service. The tests send to their own account, which the service routes back to them.
   /// </summary>
   public class ControllerTest : TestCase {

@@ -3,7 +3,7 @@ using dotUnit.Framework;
 
 namespace daldavel.GarraDor {
   /// <summary>
-  /// The rules the jobs rest on: the array helpers, the stored records and the log levels.
+  /// The rules GarraDor rests on: the array helpers, the stored records and the log levels.
   /// </summary>
   public class UtilsTest : TestCase {
 
